@@ -29,7 +29,7 @@ namespace IS.DaldeNia.BLL.NSI
             // Select and Edit use accident-specific strategies that load the item through the CRUD
             // DAO and unit of work.
             GetItemStrategyFactory().ReplaceStrategy(Platform.Core.Data.Enum.ExecuteType.Select, new AccidentSelectGetItemStrategy(GetCRUDDAO(), uow));
-            GetItemStrategyFactory().ReplaceStrategy(Platform.Core.Data.Enum.ExecuteType.Edit, new AccidentEditGetItemStrategy(GetCRUDDAO(), uow));
+            GetItemStrategyFactory().ReplaceStrategy(Platform.Core.Data.Enum.ExecuteType.Update, new AccidentEditGetItemStrategy(GetCRUDDAO(), uow));
         }
 
         /// <summary>

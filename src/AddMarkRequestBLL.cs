@@ -6,9 +6,7 @@ using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.Core.Data.Infrastructure.ParamQuery;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.Core.Data.CustomDomain.Car;
 using IS.DaldeNia.Core.Data;
-using IS.DaldeNia.Core.Data.Domain.NSI.CarReferences;
 
 namespace IS.DaldeNia.BLL.NSI
 {

@@ -124,7 +124,7 @@ namespace IS.DaldeNia.BLL.NSI
         }
         protected override SortingValue DefaultSortGetAll()
         {
-            return new SortingValue("Date", OrderType.Descending);
+            return new SortingValue("Date", OrderType.Desc);
         }
         protected override IAbstractGetAllDAO GetAllDAO()
         {

@@ -5,6 +5,7 @@ using IS.DaldeNia.DAL.NSI;
 using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.Core.Data;
+using IS.DaldeNia.Platform.DAL.Common;
 using IS.DaldeNia.BLL.NSI.Param;
 
 namespace IS.DaldeNia.BLL.NSI

@@ -76,7 +76,7 @@ namespace IS.DaldeNia.BLL.NSI
             var result = base.GetNewItemWithMapping(jsonItem, executeType, queryParamDeserialize);
             // Only on create are the sender, owner, inspectorate and date stamped from the current
             // user, overriding whatever the client sent.
-            if (result.IsSuccessPrepare && executeType == ExecuteType.Create)
+            if (result.IsSuccessPrepare && executeType == ExecuteType.Add)
             {
                 result.Item.Inspector_Id = Current.Inspector_Id;
                 result.Item.InspectorSent_Id = Current.Inspector_Id;

@@ -72,7 +72,7 @@ namespace IS.DaldeNia.BLL.NSI
 
         protected override SortingValue DefaultSortGetAll()
         {
-            return new SortingValue("Name", OrderType.Ascending);
+            return new SortingValue("Name", OrderType.Asc);
         }
 
         protected override IGetItemForCreateStrategyFactory<OriginFactory> GetCreateItemStrategyFactory(ICreateParam param)
@@ -123,7 +123,7 @@ namespace IS.DaldeNia.BLL.NSI
                 originFactory.IsActive = false;
                 // Saved through the normal prepare-and-validate path, with empty deserialization
                 // and default validation parameters.
-                return SaveWithPrepareItem(originFactory, ExecuteType.UPDATE, new Platform.BLL.Param.QueryParamDeserialize(string.Empty), new Platform.BLL.Param.BaseParamValidate());
+                return SaveWithPrepareItem(originFactory, ExecuteType.Update, new Platform.BLL.Param.QueryParamDeserialize(string.Empty), new Platform.BLL.Param.BaseParamValidate());
             }
             catch (Exception e)
             {

@@ -5,13 +5,11 @@ using System.Linq;
 using IS.DaldeNia.Core.Data;
 
 using IS.DaldeNia.Core.Data.DTO.NSI;
-using IS.DaldeNia.Core.Data.Filtering.NSI;
 using IS.DaldeNia.Core.Data.Infrastructure.ParamQuery.NSI;
 using IS.DaldeNia.Platform.BLL;
 using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.BLL.Infrastructure;
 using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Serialize;
 using IS.DaldeNia.Platform.BLL.Interface;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.BLL.Validate;

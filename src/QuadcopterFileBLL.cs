@@ -7,7 +7,6 @@ using IS.DaldeNia.Platform.BLL;
 using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.BLL.Infrastructure;
 using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Serialize;
 using IS.DaldeNia.Platform.BLL.Interface;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.BLL.PhotocopyBLL;
@@ -108,7 +107,7 @@ namespace IS.DaldeNia.BLL.NSI
 		}
 
 		/// <summary>
-		/// Each incoming car gets the new file as parent and is saved as a Put. Failures become
+		/// Each incoming car gets the new file as parent and is saved as an Add. Failures become
 		/// errors on the file, and messages from successful saves are passed on. Only saved cars
 		/// stay on the file.
 		/// </summary>
@@ -130,7 +129,7 @@ namespace IS.DaldeNia.BLL.NSI
 			{
 				quadcopterCar.QuadcopterFile = prepareItemResult.Item;
 
-				var saved = QuadcopterCarBLL.SaveWithPrepareItem(quadcopterCar, ExecuteType.Put, new QueryParamDeserialize(""), new BaseParamValidate());
+				var saved = QuadcopterCarBLL.SaveWithPrepareItem(quadcopterCar, ExecuteType.Add, new QueryParamDeserialize(""), new BaseParamValidate());
 				if (!saved.IsSaved)
 				{
 					prepareItemResult.AddError(saved.Message);

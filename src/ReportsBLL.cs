@@ -5,13 +5,11 @@ using System.Linq;
 using IS.DaldeNia.Core.Data.Enums;
 
 using IS.DaldeNia.Platform.BLL;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Serialize;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
 
 using IS.DaldeNia.DAL.Common;
 using IS.DaldeNia.DAL.Registration.DTO;
-using IS.DaldeNia.DAL.Registration.Infrastructure;
 using IS.DaldeNia.DAL.SpecialDocument;
 
 namespace IS.DaldeNia.BLL.NSI

@@ -81,7 +81,7 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
                 ConvertToDomainObject(absPath, out message);
                 // Save errors come back in ResultSave rather than as an exception, so
                 // recognition-date warnings are appended to whatever message the save produced.
-                ResultSave = QuadcopterFileBLL.SaveWithPrepareItem(QuadcopterFile, ExecuteType.AddNew, new QueryParamDeserialize(""), new BaseParamValidate());
+                ResultSave = QuadcopterFileBLL.SaveWithPrepareItem(QuadcopterFile, ExecuteType.Add, new QueryParamDeserialize(""), new BaseParamValidate());
                 if (!string.IsNullOrWhiteSpace(message))
                     ResultSave.Message += message;
             }

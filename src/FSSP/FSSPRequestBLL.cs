@@ -1,34 +1,20 @@
 using System;
 using System.Collections.Generic;
 using IS.DaldeNia.BLL.Common.Common;
-using IS.DaldeNia.BLL.Common.Interfaces.Sort;
-using IS.DaldeNia.Core.Configuration.Constants.Options;
 using IS.DaldeNia.Core.Data;
 using IS.DaldeNia.Core.Data.Consts;
-using IS.DaldeNia.Core.Data.Infrastructure;
 using IS.DaldeNia.Core.Data.Infrastructure.ParamQuery;
 using IS.DaldeNia.Core.Data.Infrastructure.ParamQuery.NSI;
 using IS.DaldeNia.Core.Data.Infrastructure.ParamQuery.NSI.FSSP;
 using IS.DaldeNia.DAL.Common;
-using IS.DaldeNia.DAL.Common.Statements.NSI;
 using IS.DaldeNia.DAL.Registration;
 using IS.DaldeNia.DAL.Stealing;
 using IS.DaldeNia.Platform.BLL;
 using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
-using IS.DaldeNia.Platform.BLL.Strategies;
-using IS.DaldeNia.Platform.BLL.Strategies.NSI;
 using IS.DaldeNia.Platform.Core.Data;
-using IS.DaldeNia.Platform.Core.Data.Exceptions;
-using IS.DaldeNia.Platform.Core.Data.Infrastructure.Query;
-using IS.DaldeNia.DAL.Common.Statements;
-using IS.DaldeNia.DAL.Common.Statements.Registration;
-using IS.DaldeNia.DAL.Common.Statements.Stealing;
+using IS.DaldeNia.Platform.Core.Data.Infrastructure.ParamQuery;
+using IS.DaldeNia.Platform.DAL.Common;
 using IS.DaldeNia.DAL.NSI;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Strategy.Quid;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Expressions.Values;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Expressions;
-using IS.DaldeNia.Platform.BLL.Infrastructure.Expressions.FunctionEnum;
-using IS.DaldeNia.Data.NSI;
 
 namespace IS.DaldeNia.BLL.NSI.FSSP
 {

@@ -7,12 +7,8 @@ using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.BLL.Common;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.Core.Configuration;
-using IS.DaldeNia.Platform.Core.Data.Exceptions;
 using IS.DaldeNia.Platform.Core.Data.Infrastructure.ParamQuery;
-using IS.DaldeNia.Platform.DAL.Common.Infrastructure;
 using IS.DaldeNia.DAL.Common;
-using IS.DaldeNia.Platform.Core.Data.Exceptions.BLLException;
 
 namespace IS.DaldeNia.BLL.NSI.InspectorBLL
 {

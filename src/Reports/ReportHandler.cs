@@ -1,7 +1,5 @@
 using System;
 
-using IS.DaldeNia.Platform.Core.Data.Service.Settings;
-using IS.DaldeNia.Core.Configuration;
 
 using Excel = Microsoft.Office.Interop.Excel;
 using XlPageOrientation = Microsoft.Office.Interop.Excel.XlPageOrientation;

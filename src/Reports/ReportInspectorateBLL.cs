@@ -138,7 +138,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
 
         protected override SortingValue DefaultSortGetAll()
         {
-            return new SortingValue("Name", OrderType.AscOrder);
+            return new SortingValue("Name", OrderType.Asc);
         }
 
         public override IAbstractDAO<ReportInspectorate> GetCRUDDAO()
@@ -167,7 +167,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
             var paramValidate = new BaseParamValidate() { };
 
 
-            if (executeType == ExecuteType.Create)
+            if (executeType == ExecuteType.Add)
             {
                 // ReportRegister_Id, Inspectorate_Id and ReportEndDate are read with .Value. The
                 // method therefore expects all three to be set when a report is created.
@@ -185,7 +185,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                 foreach (var exc in jsonItem.ReportInspectorateExcel)
                 {
                     exc.ReportInspectorate = result.Item;
-                    resultSave = ReportInspectorateExcelBLL.SaveWithPrepareItem(exc, ExecuteType.Create, queryParamDeserialize, paramValidate);
+                    resultSave = ReportInspectorateExcelBLL.SaveWithPrepareItem(exc, ExecuteType.Add, queryParamDeserialize, paramValidate);
                     if (!resultSave.IsSaved)
                     {
                         result.AddError(resultSave.Message);
@@ -226,7 +226,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                     exc.ReportInspectorate = result.Item;
                     // An Id of zero or less marks a file the client has just added, so it is
                     // created. Any other Id updates an existing file.
-                    resultSave = ReportInspectorateExcelBLL.SaveWithPrepareItem(exc, exc.Id <= 0 ? ExecuteType.Create : ExecuteType.Update, queryParamDeserialize, paramValidate);
+                    resultSave = ReportInspectorateExcelBLL.SaveWithPrepareItem(exc, exc.Id <= 0 ? ExecuteType.Add : ExecuteType.Update, queryParamDeserialize, paramValidate);
                     if (!resultSave.IsSaved)
                     {
                         result.AddError(resultSave.Message);

@@ -102,7 +102,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
 
         protected override SortingValue DefaultSortGetAll()
         {
-            return new SortingValue("Name", OrderType.AscendingOrder);
+            return new SortingValue("Name", OrderType.Asc);
         }
         #endregion
 

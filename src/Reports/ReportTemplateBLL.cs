@@ -139,14 +139,14 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
             // failure returns at once. Children already processed stay in the unit of work and in
             // the result.
             switch (executeType) {
-                case ExecuteType.Insert:
+                case ExecuteType.Add:
                     // The creation date is set on the server here, so any client value is
                     // overwritten on insert.
                     result.Item.CreationDate = DateTime.Now;
 
                     // On insert every child is saved as new, whatever Id it carries.
                     foreach (ReportTemplateExcel reportTemplateExcel in jsonItem.ReportTemplateExcel) {
-                        saveResult = ReportTemplateExcelBLL.SaveWithPrepareItem(reportTemplateExcel, ExecuteType.Insert, queryParamDeserialize, baseParam);
+                        saveResult = ReportTemplateExcelBLL.SaveWithPrepareItem(reportTemplateExcel, ExecuteType.Add, queryParamDeserialize, baseParam);
 
                         if (!saveResult.IsSaved) {
                             result.AddError(saveResult.Message);
@@ -158,7 +158,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
                     }
 
                     foreach (ReportTemplateFile reportTemplateFile in jsonItem.ReportTemplateFile) {
-                        saveResult = ReportTemplateFileBLL.SaveWithPrepareItem(reportTemplateFile, ExecuteType.Insert, queryParamDeserialize, baseParam);
+                        saveResult = ReportTemplateFileBLL.SaveWithPrepareItem(reportTemplateFile, ExecuteType.Add, queryParamDeserialize, baseParam);
 
                         if (!saveResult.IsSaved) {
                             result.AddError(saveResult.Message);
@@ -216,7 +216,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
 
                     foreach (ReportTemplateExcel reportTemplateExcel in jsonReportTemplateExcelList) {
                         saveResult = ReportTemplateExcelBLL.SaveWithPrepareItem(reportTemplateExcel,
-                            reportTemplateExcel.Id <= 0 ? ExecuteType.Insert : ExecuteType.Update, queryParamDeserialize, baseParam);
+                            reportTemplateExcel.Id <= 0 ? ExecuteType.Add : ExecuteType.Update, queryParamDeserialize, baseParam);
 
                         if (!saveResult.IsSaved) {
                             result.AddError(saveResult.Message);
@@ -229,7 +229,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
 
                     foreach (ReportTemplateFile reportTemplateFile in jsonReportTemplateFileList) {
                         saveResult = ReportTemplateFileBLL.SaveWithPrepareItem(reportTemplateFile,
-                            reportTemplateFile.Id <= 0 ? ExecuteType.Insert : ExecuteType.Update, queryParamDeserialize, baseParam);
+                            reportTemplateFile.Id <= 0 ? ExecuteType.Add : ExecuteType.Update, queryParamDeserialize, baseParam);
 
                         if (!saveResult.IsSaved) {
                             result.AddError(saveResult.Message);

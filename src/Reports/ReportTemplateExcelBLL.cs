@@ -8,8 +8,6 @@ using IS.DaldeNia.Platform.BLL.Interface;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.Platform.Utils;
-using IS.DaldeNia.Platform.Core.Data.Exceptions;
 
 namespace IS.DaldeNia.BLL.NSI.Reports
 {

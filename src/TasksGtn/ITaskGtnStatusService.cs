@@ -5,11 +5,13 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 {
     /// <summary>
     /// Сервис для работы со статусами задач
+    /// Интерфейс сервиса статусов задачи ВКС
     /// </summary>
     public interface ITaskGtnStatusService : IServiceBL
     {
         /// <summary>
         /// Получить первый статус
+        /// The status type a new task starts with.
         /// </summary>
         /// <returns>объект</returns>
         TaskStatusType GetFirstStatus();

@@ -10,6 +10,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 {
     /// <summary>
     /// Интерфейс сервиса для работы с задачами
+    /// Интерфейс сервиса задачи ВКС
     /// </summary>
     public interface ITaskService : IDisposable
     {
@@ -36,6 +37,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 
         /// <summary>
         /// Инициализация полей для новой задачи
+        /// Prepares a new task before its first save.
         /// </summary>
         /// <param name="taskGtn">объект задачи. Должен быть задан у него Id</param>
         /// <returns>заполненный объект</returns>
@@ -43,6 +45,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 
         /// <summary>
         /// Получить идентификатор последнего статуса задачи
+        /// Takes a nullable id, so it can be called for a task that is not saved yet.
         /// </summary>
         /// <param name="taskGtn_Id">идентификатор задачи</param>
         /// <returns>идентификатор</returns>
@@ -57,6 +60,8 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 
         /// <summary>
         /// добавить статус для задачи (для инспектора) 
+        /// Appends a status of the given type to the task, keeping earlier statuses as history;
+        /// reports success.
         /// </summary>
         /// <param name="item">объект задачи</param>
         /// <param name="taskStatusType_Id">идентификатор статуса</param>

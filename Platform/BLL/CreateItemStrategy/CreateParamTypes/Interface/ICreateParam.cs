@@ -1,0 +1,9 @@
+namespace IS.DaldeNia.Platform.BLL.CreateItemStrategy.CreateParamTypes.Interface
+{
+    /// <summary>
+    /// Parameters of the creation of a new item.
+    /// </summary>
+    public interface ICreateParam
+    {
+    }
+}
