@@ -93,17 +93,17 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
         {
             // The seconds in the folder name keep repeated imports of one folder apart, e.g.
             // 05032021143007 for 5 Mar 2021 14:30:07.
-            string folderName = "\\loaded_" + importDate.ToString("ddMMyyyyHHmmss");
+            string folderName = Path.DirectorySeparatorChar + "loaded_" + importDate.ToString("ddMMyyyyHHmmss");
             // Built from the first path only, so the target is valid only while all files share
             // its directory.
-            string tempDir = paths.First().Substring(0, (paths.First().LastIndexOf("\\")))
+            string tempDir = paths.First().Substring(0, (paths.First().LastIndexOf(Path.DirectorySeparatorChar)))
                 + folderName;
 
             if (!Directory.Exists(tempDir))
                 Directory.CreateDirectory(tempDir);
 
             foreach (string path in paths)
-                File.Move(path, path.Insert(path.LastIndexOf("\\"), folderName));
+                File.Move(path, path.Insert(path.LastIndexOf(Path.DirectorySeparatorChar), folderName));
         }
 
         protected void ConvertToDomainObject(List<string> absPaths, out string message)
@@ -121,7 +121,7 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
             {
                 string fullGRZText = GetNumberGRZByPath(absPath);
                 object[] numbers = ParseNumber(fullGRZText);
-                string fileName = absPath.Substring(absPath.LastIndexOf('\\') + 1);
+                string fileName = absPath.Substring(absPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 DateTime distinctionDate = new DateTime();
                 try
                 {
