@@ -66,7 +66,8 @@ namespace IS.DaldeNia.Platform.DAL.Common
 
         /// <summary>
         /// Runs a query and fills one T per row, matching column names to property names without
-        /// regard to case; columns with no property and NULL values are skipped.
+        /// regard to case; columns with no property and NULL values are skipped. A date column fills
+        /// a DateTime property.
         /// </summary>
         public IEnumerable<T> ExecuteQuery<T>(string sql) where T : class
         {
@@ -87,7 +88,7 @@ namespace IS.DaldeNia.Platform.DAL.Common
                         if (!data.IsDBNull(i) && properties.TryGetValue(data.GetName(i), out PropertyInfo property))
                         {
                             var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                            property.SetValue(row, Convert.ChangeType(data.GetValue(i), type, CultureInfo.InvariantCulture));
+                            property.SetValue(row, type == typeof(DateTime) ? data.GetFieldValue<DateTime>(i) : Convert.ChangeType(data.GetValue(i), type, CultureInfo.InvariantCulture));
                         }
                     }
                     rows.Add(row);

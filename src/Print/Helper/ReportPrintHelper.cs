@@ -7,7 +7,7 @@ namespace IS.DaldeNia.BLL.NSI.Print.Helper
     {
         /// <summary>
         /// Cuts a line for a printed form at the last space or comma before position count.
-        /// Example: "Ivanov, Petr" with count 8 breaks at the comma and gives "Ivanov". A text that
+        /// Example: "Ivanov, Petr" with count 8 breaks after the comma and gives "Ivanov,". A text that
         /// is empty, blank or no longer than count comes back unchanged.
         /// </summary>
         public static string GetFirstTillWhitespace(string s, int count)

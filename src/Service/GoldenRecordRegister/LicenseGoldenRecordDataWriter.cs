@@ -39,7 +39,8 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
 
         /// <summary>
         /// Keeps one certificate operation per owner number: a row is dropped when the same owner
-        /// has a later operation, or an equal-dated one while this row is in vwInvalidCertificate.
+        /// has a later operation, or an equal-dated one while this row is not in vwInvalidCertificate,
+        /// so on a tie the row in vwInvalidCertificate is kept.
         /// </summary>
         protected override string GetSqlQuery()
         {    
@@ -99,8 +100,8 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
                 // fails to build.
                 OwnerIds.Add(item.OwnerId);
 
-                // Values are joined with bare commas and not quoted, so a comma inside a field
-                // such as the issuing organisation shifts the columns that follow.
+                // PrepareItem has quoted the text values, so a comma inside a field such as the
+                // issuing organisation stays in its column.
                 text =
                     string.Format(
                         "{0},{1},{2},{3},{4:yyyy-MM-dd}," +
