@@ -112,11 +112,12 @@ namespace IS.DaldeNia.BLL.NSI
 
         protected override ResultSave SaveContext(Notification item, ResultSave resultSave, QueryParamDeserialize queryParamDeserialize)
         {
-            // The original must be saved first; copies are only sent when that save reports
-            // success.
+            // The original must be saved first; copies are only sent when that save of a new
+            // notification reports success, not when a stored one is changed (marked read).
+            bool isNew = item.Id == 0;
             base.SaveContext(item, resultSave, queryParamDeserialize);
 
-            if (resultSave.IsSaved)
+            if (resultSave.IsSaved && isNew)
             {
                 try
                 {
@@ -142,9 +143,8 @@ namespace IS.DaldeNia.BLL.NSI
                     foreach (Inspectorate inspectorate in inspectorates)
                     {
                         // Recipients are every inspector of the inspectorate except the current
-                        // user, so the sender never gets their own copy; the comparison with
-                        // item.Id compares inspector ids with a notification id.
-                        foreach (Inspector inspector in inspectorDAO.GetByInspectorateId(inspectorate.Id).Where(x => x.Id != item.Id && !(x.Id == CurrentUserInspector.Id)).ToList())
+                        // user, so the sender never gets their own copy.
+                        foreach (Inspector inspector in inspectorDAO.GetByInspectorateId(inspectorate.Id).Where(x => !(x.Id == CurrentUserInspector.Id)).ToList())
                         {
                             if (inspector.IsUserDeleted == true)
                             {
