@@ -73,9 +73,21 @@ namespace IS.DaldeNia.Platform.DAL.Common
             Set.Add(item);
         }
 
+        /// <summary>
+        /// Marks the item deleted and takes it out of the loaded collections of its tracked parents
+        /// at once, so a parent saved with it no longer counts it among its children.
+        /// </summary>
         public virtual void Delete(T item)
         {
             Set.Remove(item);
+            foreach (var navigation in Context.Model.FindEntityType(typeof(T)).GetForeignKeys()
+                .Select(x => x.PrincipalToDependent).Where(x => x != null && x.IsCollection))
+            {
+                foreach (var parent in Context.ChangeTracker.Entries().Where(x => x.Metadata == navigation.DeclaringEntityType).ToList())
+                {
+                    navigation.GetCollectionAccessor().Remove(parent.Entity, item);
+                }
+            }
         }
 
         /// <summary>
