@@ -103,9 +103,9 @@ namespace IS.DaldeNia.BLL.NSI
             IAutoCompleteDAO autoCompleteDAO = GetDAOFactory().GetDAO<AutoCompleteDAO, IAutoCompleteDAO>();
             IAutoCompleteTypeDAO autoCompleteTypeDAO = GetDAOFactory().GetDAO<AutoCompleteTypeDAO, IAutoCompleteTypeDAO>();
 
-            // When the option is on, values are stored with no inspector; when it is off, they are
-            // stored under the current inspector.
-            long? currentUserInspectorId = UserOptionWebBLL.GetOptionBoolean(Current.Inspector.Id, "UseAutoCompleteInspector") ? (long?)null : Current.Inspector_Id;
+            // When the option is on, values are stored under the current inspector; when it is off,
+            // they are stored with no inspector and shared.
+            long? currentUserInspectorId = UserOptionWebBLL.GetOptionBoolean(Current.Inspector.Id, "UseAutoCompleteInspector") ? Current.Inspector_Id : (long?)null;
 
             // The DAO is loaded once before the loop, so every AddValue call below works on the
             // same loaded state.
