@@ -105,15 +105,10 @@ namespace IS.DaldeNia.Platform.BLL
             var resultSave = new ResultSave();
             try
             {
-                var prepared = GetNewItemWithMapping(item, executeType, queryParamDeserialize);
-                if (!prepared.IsSuccessPrepare)
+                var prepared = PrepareWithRights(item, executeType, queryParamDeserialize, out string error);
+                if (error != null)
                 {
-                    return Fail(resultSave, prepared.ErrorMessage);
-                }
-
-                if (!checkRightItem.CheckInspectorateCRUDRights(CurrentUserInspector, prepared.Item, out long? itemInspectorate_Id))
-                {
-                    return Fail(resultSave, checkRightItem.GetErrorMessage());
+                    return Fail(resultSave, error);
                 }
 
                 var validateResult = IsValidate(prepared.Item, baseParamValidate);
@@ -167,15 +162,10 @@ namespace IS.DaldeNia.Platform.BLL
                     return Fail(resultSave, "Запись не найдена.");
                 }
 
-                var prepared = GetNewItemWithMapping(stored, ExecuteType.Delete, queryParamDeserialize);
-                if (!prepared.IsSuccessPrepare)
+                var prepared = PrepareWithRights(stored, ExecuteType.Delete, queryParamDeserialize, out string error);
+                if (error != null)
                 {
-                    return Fail(resultSave, prepared.ErrorMessage);
-                }
-
-                if (!checkRightItem.CheckInspectorateCRUDRights(CurrentUserInspector, prepared.Item, out long? itemInspectorate_Id))
-                {
-                    return Fail(resultSave, checkRightItem.GetErrorMessage());
+                    return Fail(resultSave, error);
                 }
 
                 GetCRUDDAO().Delete(prepared.Item);
@@ -192,6 +182,19 @@ namespace IS.DaldeNia.Platform.BLL
             {
                 return Fail(resultSave, ExceptionHelper.GetFullMessage(e));
             }
+        }
+
+        /// <summary>
+        /// The item prepared for the execute type; error is the preparation's or the rights item's
+        /// refusal, or null.
+        /// </summary>
+        private PrepareItemResult<T> PrepareWithRights(T item, ExecuteType executeType, QueryParamDeserialize queryParamDeserialize, out string error)
+        {
+            var prepared = GetNewItemWithMapping(item, executeType, queryParamDeserialize);
+            error = !prepared.IsSuccessPrepare ? prepared.ErrorMessage
+                : !checkRightItem.CheckInspectorateCRUDRights(CurrentUserInspector, prepared.Item, out long? itemInspectorate_Id) ? checkRightItem.GetErrorMessage()
+                : null;
+            return prepared;
         }
 
         /// <summary>

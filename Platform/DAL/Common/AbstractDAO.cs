@@ -2,10 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
 using IS.DaldeNia.Platform.Core.Data.Infrastructure.ParamQuery;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata;
 
 namespace IS.DaldeNia.Platform.DAL.Common
 {
@@ -118,7 +120,7 @@ namespace IS.DaldeNia.Platform.DAL.Common
                 var property = MappedProperty(paramProperty.Name);
                 if (value != null && property != null)
                 {
-                    query = QueryBuilder.WhereEquals(query, property, value);
+                    query = QueryBuilder.Where(query, property, value, ExpressionType.Equal);
                 }
             }
 
@@ -128,11 +130,11 @@ namespace IS.DaldeNia.Platform.DAL.Common
                 var property = typeof(T).GetProperty(DateField);
                 if (period.StartDate.HasValue)
                 {
-                    query = QueryBuilder.Where(query, property, period.StartDate.Value, System.Linq.Expressions.ExpressionType.GreaterThanOrEqual);
+                    query = QueryBuilder.Where(query, property, period.StartDate.Value, ExpressionType.GreaterThanOrEqual);
                 }
                 if (period.EndDate.HasValue)
                 {
-                    query = QueryBuilder.Where(query, property, period.EndDate.Value.Date.AddDays(1), System.Linq.Expressions.ExpressionType.LessThan);
+                    query = QueryBuilder.Where(query, property, period.EndDate.Value.Date.AddDays(1), ExpressionType.LessThan);
                 }
             }
 
@@ -156,7 +158,7 @@ namespace IS.DaldeNia.Platform.DAL.Common
 
         protected IEnumerable<PropertyInfo> MappedProperties()
         {
-            return Context.Model.FindEntityType(typeof(T)).GetProperties().Where(x => x.PropertyInfo != null).Select(x => x.PropertyInfo);
+            return MappedEntityProperties().Select(x => x.PropertyInfo);
         }
 
         /// <summary>
@@ -164,10 +166,15 @@ namespace IS.DaldeNia.Platform.DAL.Common
         /// </summary>
         protected PropertyInfo MappedProperty(string name)
         {
-            var properties = Context.Model.FindEntityType(typeof(T)).GetProperties().Where(x => x.PropertyInfo != null).ToList();
+            var properties = MappedEntityProperties();
             var property = properties.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase))
                 ?? properties.FirstOrDefault(x => string.Equals(x.GetColumnName(), name, StringComparison.OrdinalIgnoreCase));
             return property?.PropertyInfo;
+        }
+
+        private List<IProperty> MappedEntityProperties()
+        {
+            return Context.Model.FindEntityType(typeof(T)).GetProperties().Where(x => x.PropertyInfo != null).ToList();
         }
     }
 }

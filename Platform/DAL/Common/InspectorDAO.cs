@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using IS.DaldeNia.Platform.BLL.Infrastructure.Enum;
 using IS.DaldeNia.Platform.Core.Data;
 using Microsoft.EntityFrameworkCore;
 
@@ -115,9 +116,8 @@ namespace IS.DaldeNia.Platform.DAL.Common
                 }).ToList().AsQueryable();
             rows = QueryBuilder.Search(rows, search, typeof(DelegatedRightsView).GetProperties());
             totalCounter = new TotalCounter(rows.Count());
-            var parts = sort.Trim().Split(' ');
-            var property = typeof(DelegatedRightsView).GetProperty(parts[0]);
-            rows = QueryBuilder.OrderBy(rows, property, parts.Length > 1 && parts[1].ToLower() == "desc");
+            var sorting = SortingValue.Parse(sort);
+            rows = QueryBuilder.OrderBy(rows, typeof(DelegatedRightsView).GetProperty(sorting.FieldName), sorting.Order == OrderType.Desc);
             return QueryBuilder.Page(rows, new Core.Data.Infrastructure.ParamQuery.BaseQueryParam { page = page, limit = limit }).ToList();
         }
 

@@ -13,11 +13,6 @@ namespace IS.DaldeNia.Platform.DAL.Common
     /// </summary>
     public static class QueryBuilder
     {
-        public static IQueryable<T> WhereEquals<T>(IQueryable<T> query, PropertyInfo property, object value)
-        {
-            return Where(query, property, value, ExpressionType.Equal);
-        }
-
         public static IQueryable<T> Where<T>(IQueryable<T> query, PropertyInfo property, object value, ExpressionType comparison)
         {
             var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
