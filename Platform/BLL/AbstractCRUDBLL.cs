@@ -186,10 +186,18 @@ namespace IS.DaldeNia.Platform.BLL
 
         /// <summary>
         /// The item prepared for the execute type; error is the preparation's or the rights item's
-        /// refusal, or null.
+        /// refusal, or null. An edit is first judged on the record as it is stored, before the
+        /// preparation copies the sent values onto it.
         /// </summary>
         private PrepareItemResult<T> PrepareWithRights(T item, ExecuteType executeType, QueryParamDeserialize queryParamDeserialize, out string error)
         {
+            var stored = executeType == ExecuteType.Update ? GetCRUDDAO().GetById(uow.KeyOf(item)) : null;
+            if (stored != null && !checkRightItem.CheckInspectorateCRUDRights(CurrentUserInspector, stored, out long? storedInspectorate_Id))
+            {
+                error = checkRightItem.GetErrorMessage();
+                return new PrepareItemResult<T> { Item = stored };
+            }
+
             var prepared = GetNewItemWithMapping(item, executeType, queryParamDeserialize);
             error = !prepared.IsSuccessPrepare ? prepared.ErrorMessage
                 : !checkRightItem.CheckInspectorateCRUDRights(CurrentUserInspector, prepared.Item, out long? itemInspectorate_Id) ? checkRightItem.GetErrorMessage()

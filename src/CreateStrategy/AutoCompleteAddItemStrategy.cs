@@ -26,8 +26,7 @@ namespace IS.DaldeNia.BLL.NSI.CreateStrategy
             var res = base.CreateItem(item);
 
             // When the inspector option is on, a bound inspector is required and copied, otherwise
-            // creation fails. When it is off, the binding is cleared on the incoming item only,
-            // and res is left as the base built it.
+            // creation fails. When it is off, the binding is cleared on res, so the value is shared.
             if (userOptionWebBLL.GetOptionBoolean(IS.DaldeNia.Platform.DAL.Common.Current.Inspector.Id, "UseAutoCompleteInspector"))
             {
                 if (item.Inspector_Id.HasValue)
@@ -37,8 +36,8 @@ namespace IS.DaldeNia.BLL.NSI.CreateStrategy
             }
             else
             {
-                item.Inspector_Id = null;
-                item.Inspector = null;
+                res.Inspector_Id = null;
+                res.Inspector = null;
             }
 
             // The type entity is loaded so that res carries the full object and not only its id.

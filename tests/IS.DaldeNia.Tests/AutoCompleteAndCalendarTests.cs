@@ -47,7 +47,7 @@ namespace IS.DaldeNia.Tests
         }
 
         [Fact]
-        public void WithTheOptionOnTheInspectorAddsAndListsOwnValues()
+        public void TheAddStrategyBindsValuesToTheInspectorOnlyWithTheOptionOn()
         {
             var own = SignIn(Inspector(11, "Свой", true));
             var other = Inspector(12, "Чужой", true);
@@ -64,6 +64,10 @@ namespace IS.DaldeNia.Tests
             Assert.True(bound.IsSaved, bound.Message);
             Assert.Equal("Цвет", ((AutoComplete)bound.Item).AutoCompleteType.Title);
             Assert.Equal(new[] { "Red" }, List(color));
+            SignIn(Inspector(13, "Без опции", false));
+            var shared = bll.SaveWithPrepareItem(new AutoComplete { Inspector_Id = own.Id, AutoCompleteType_Id = color.Id, ValueData = "White" }, ExecuteType.Add, new QueryParamDeserialize(""), new BaseParamValidate());
+            Assert.True(shared.IsSaved, shared.Message);
+            Assert.Null(Read(db => db.Set<AutoComplete>().Single(x => x.ValueData == "White").Inspector_Id));
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace IS.DaldeNia.Tests
         {
             using (var session = new UnitOfWork(true))
             {
-                Current.Inspector = session.Context.Set<Inspector>().Include(x => x.Inspectorate).Single(x => x.Id == inspector.Id);
+                Current.Inspector = new InspectorDAO(session).GetById(inspector.Id);
             }
             return Current.Inspector;
         }

@@ -116,6 +116,24 @@ namespace IS.DaldeNia.Tests
         }
 
         [Fact]
+        public void AnEditOfAnotherInspectoratesRecordIsRefusedWhateverOwnerItCarries()
+        {
+            var owner = AddInspectorate(7);
+            SignIn(AddInspector(owner, "Чужой"));
+            var id = Save(new QRCodeBLL(rights, uow), new QRCode { Code = "Ч1" }).Id;
+            var editor = AddInspectorate(5);
+            SignIn(AddInspector(editor, "Свой"));
+
+            var result = new QRCodeBLL(rights, uow).SaveWithPrepareItem(new QRCode { Id = id, Code = "С1", Inspectorate_Id = editor.Id }, ExecuteType.Update, new QueryParamDeserialize(""), new BaseParamValidate());
+
+            Assert.False(result.IsSaved);
+            Assert.Equal(new Platform.BLL.Validate.BaseValidateRightItem().GetErrorMessage(), result.Message);
+            var stored = Read(db => db.Set<QRCode>().Single());
+            Assert.Equal("Ч1", stored.Code);
+            Assert.Equal(owner.Id, stored.Inspectorate_Id);
+        }
+
+        [Fact]
         public void FsspResolutionsAndServiceRequestsAreKeptAndListedNewestFirst()
         {
             SignIn(AddInspector(AddInspectorate(5), "Районный"));

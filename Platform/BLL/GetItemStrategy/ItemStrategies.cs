@@ -26,12 +26,6 @@ namespace IS.DaldeNia.Platform.BLL.GetItemStrategy
 
         public abstract T GetItem(T item);
 
-        protected long KeyOf(T item)
-        {
-            var key = uow.Context.Model.FindEntityType(item.GetType()).FindPrimaryKey().Properties[0];
-            return Convert.ToInt64(key.PropertyInfo.GetValue(item));
-        }
-
         /// <summary>
         /// Copies the mapped scalar properties but the key from source to the tracked target;
         /// references and collections are left alone.
@@ -110,7 +104,7 @@ namespace IS.DaldeNia.Platform.BLL.GetItemStrategy
 
         protected virtual T CreateItem(T item)
         {
-            var stored = dao.GetById(KeyOf(item));
+            var stored = dao.GetById(uow.KeyOf(item));
             if (stored == null)
             {
                 throw new Exception("Запись не найдена.");

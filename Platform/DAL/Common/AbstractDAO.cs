@@ -47,14 +47,15 @@ namespace IS.DaldeNia.Platform.DAL.Common
         }
 
         /// <summary>
-        /// The stored entity with its references and collections loaded, or null.
+        /// The stored entity with its references and collections loaded, or null; a relation that
+        /// the entity holds no property for is left unloaded.
         /// </summary>
         public virtual T GetById(long id)
         {
             var item = Set.Find(id);
             if (item != null)
             {
-                foreach (var navigation in Context.Entry(item).Navigations.Where(x => !x.IsLoaded))
+                foreach (var navigation in Context.Entry(item).Navigations.Where(x => !x.IsLoaded && !x.Metadata.IsShadowProperty()))
                 {
                     navigation.Load();
                 }

@@ -65,6 +65,15 @@ namespace IS.DaldeNia.Platform.DAL.Common
         }
 
         /// <summary>
+        /// The key value of a mapped entity.
+        /// </summary>
+        public long KeyOf(object item)
+        {
+            var key = Context.Model.FindEntityType(item.GetType()).FindPrimaryKey().Properties[0];
+            return Convert.ToInt64(key.PropertyInfo.GetValue(item));
+        }
+
+        /// <summary>
         /// Runs a query and fills one T per row, matching column names to property names without
         /// regard to case; columns with no property and NULL values are skipped. A date column fills
         /// a DateTime property.
