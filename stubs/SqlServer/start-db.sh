@@ -9,6 +9,12 @@ user="${DALDENIA_DB_USER:-daldenia}"
 password="${DALDENIA_DB_PASSWORD:-daldenia}"
 
 if ! pg_lsclusters -h | awk '$1 == "15" && $2 == "main" { print $4 }' | grep -q online; then
+  # A socket lock left by a postmaster that is gone (its pid may since name another process)
+  # keeps the cluster from starting.
+  lock=/var/run/postgresql/.s.PGSQL.5432.lock
+  if [ -f "$lock" ] && [ "$(ps -p "$(head -n1 "$lock")" -o comm= 2>/dev/null)" != postgres ]; then
+    rm -f "$lock" /var/run/postgresql/.s.PGSQL.5432
+  fi
   pg_ctlcluster 15 main start
 fi
 for _ in $(seq 1 30); do pg_isready -q -h localhost && break; sleep 1; done
