@@ -46,7 +46,7 @@ namespace IS.DaldeNia.BLL.NSI
         public override ValidateResult IsValidate(PersonView item, BaseParamValidate paramValidate)
         {
             ValidateResult resultValidate = base.IsValidate(item, paramValidate);
-            if (resultValidate == null)
+            if (item == null)
             {
                 resultValidate.IsValidate = false;
                 resultValidate.Message = "Ссылка на PersonView не может быть null!";

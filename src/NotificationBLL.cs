@@ -100,7 +100,7 @@ namespace IS.DaldeNia.BLL.NSI
             // Missing bounds default to the system's earliest date and today; given bounds are
             // widened to cover whole days.
             tmpParam.StartDate = tmpParam.StartDate.HasValue ? DateHelper.StartOfDay(tmpParam.StartDate) : DateHelper.GtnBeginDate;
-            tmpParam.EndDate = tmpParam.EndDate.HasValue ? DateHelper.EndOfDay(tmpParam.EndDate) : DateTime.Today;
+            tmpParam.EndDate = tmpParam.EndDate.HasValue ? DateHelper.EndOfDay(tmpParam.EndDate) : DateHelper.EndOfDay(DateTime.Today);
 
             return base.SetDefaultValuesBaseQueryParamForGetAll(tmpParam);
         }

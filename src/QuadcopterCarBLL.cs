@@ -271,10 +271,15 @@ namespace IS.DaldeNia.BLL.NSI
                 car.RegionNumberGRZ = carDTO.RegionNumberGRZ;
 				// Number, series and region run together, e.g. 123, "АВ", 77 gives "123АВ77".
 				car.FullGRZText = string.Format("{0}{1}{2}", car.NumberGRZ, car.SeriaGRZ, car.RegionNumberGRZ);
+				// The old plate's operation no longer applies; the search below finds the new one
+				// when the plate is complete and a date is known.
+				car.CarOperation_Id = null;
+				car.CarOperation = null;
 			}
 
 			// делаем поиск 
 			FindCarOperationByGrzOnDate(car, date);
+			uow.SaveChanges();
 		}
 
 		/// <summary> Изменяем архив

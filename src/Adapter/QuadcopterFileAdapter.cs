@@ -20,6 +20,7 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
     public class QuadcopterFileAdapter
     {
 
+        protected DAL.Common.UnitOfWork unitOfWork;
         protected QuadcopterFileBLL quadcopterFileBLL;
         protected QuadcopterFileBLL QuadcopterFileBLL
         {
@@ -28,7 +29,7 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
                 // Created on first use with the current user's rights and its own unit of work,
                 // separate from the car BLL's.
                 if (quadcopterFileBLL == null)
-                    quadcopterFileBLL = new QuadcopterFileBLL(Platform.DAL.Common.Current.UserRights, new DAL.Common.UnitOfWork(false));
+                    quadcopterFileBLL = new QuadcopterFileBLL(Platform.DAL.Common.Current.UserRights, unitOfWork = new DAL.Common.UnitOfWork(false));
                 return quadcopterFileBLL;
             }
         }
@@ -104,6 +105,11 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
 
             foreach (string path in paths)
                 File.Move(path, path.Insert(path.LastIndexOf(Path.DirectorySeparatorChar), folderName));
+
+            // The saved cars' photo paths follow their photos into the new folder.
+            foreach (QuadcopterCar car in ((QuadcopterFile)ResultSave.Item).QuadcopterCar)
+                car.UrlPhotocopy = car.UrlPhotocopy.Insert(car.UrlPhotocopy.LastIndexOf(Path.DirectorySeparatorChar), folderName);
+            unitOfWork.SaveChanges();
         }
 
         protected void ConvertToDomainObject(List<string> absPaths, out string message)
@@ -187,7 +193,7 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
         /// <summary>
         /// Returns null when there is no Number tag. An empty tag falls back to the text between
         /// the first and last double quote in its markup, which is taken to hold the plate in an
-        /// attribute.
+        /// attribute; with no such pair the plate stays empty.
         /// </summary>
         protected string GetNumberGRZByPath(string path)
         {
@@ -196,9 +202,9 @@ namespace IS.DaldeNia.BLL.NSI.Adapter
                 return null;
 
             var result = tagNumber[0].InnerText;
-            if (string.IsNullOrWhiteSpace(result))
+            var outerText = tagNumber[0].OuterXml;
+            if (string.IsNullOrWhiteSpace(result) && outerText.LastIndexOf('"') > outerText.IndexOf('"'))
             {
-                var outerText = tagNumber[0].OuterXml;
                 result = outerText.Substring(outerText.IndexOf('"') + 1, outerText.LastIndexOf('"') - outerText.IndexOf('"') - 1);
             }
             return result;

@@ -20,6 +20,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
         private List<long> _delegatedInspectorIds;
 
         private ITaskGtnStatusService _statusService;
+        private bool _isOwnUnitOfWork;
 
         /// <summary>
         /// Конструктор
@@ -32,6 +33,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
         public TaskService(Platform.Core.Data.Inspector currentInspector, List<long> delegatedInspectors)
             : this(new UnitOfWork(false), currentInspector, delegatedInspectors)
         {
+            _isOwnUnitOfWork = true;
         }
 
         public TaskService(UnitOfWork unitOfWork, Platform.Core.Data.Inspector currentInspector, List<long> delegatedInspectors)
@@ -62,11 +64,15 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
         }
 
         /// <summary>
-        /// This does not dispose the unit of work, which belongs to the caller or to the
-        /// constructor chain.
+        /// Disposes the status service, and with it the unit of work, only when this service
+        /// created that unit of work; a unit of work given by the caller stays the caller's.
         /// </summary>
         public void Dispose()
         {
+            if (_isOwnUnitOfWork)
+            {
+                _statusService.Dispose();
+            }
         }
 
         /// <summary>
@@ -93,9 +99,9 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
                     }
                 }
 
-                // A positive code limits the choice to that inspectorate's inspectors; a null or
-                // non-positive code falls back to all active inspectors.
-                if (_currentInspector.Inspectorate.Code > 0)
+                // A positive code limits the choice to that inspectorate's inspectors; no
+                // inspectorate, or a null or non-positive code, falls back to all active inspectors.
+                if (_currentInspector.Inspectorate?.Code > 0)
                 {
                     result = dao.GetByInspectorateCode(_currentInspector.Inspectorate.Code.Value).ToList();
                 }
@@ -190,9 +196,9 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
 
             var obj = GetTask((long)taskGtn_Id);
 
-            // A task with an empty status list makes GetLastStatus return null, and this line then
-            // throws.
-            return GetLastStatus(obj).TaskStatusType_Id.Value;
+            // A task with an empty status list has no last status yet and, like a new task, gets
+            // type 1.
+            return GetLastStatus(obj)?.TaskStatusType_Id.Value ?? 1;
         }
 
 

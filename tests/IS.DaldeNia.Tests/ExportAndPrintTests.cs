@@ -141,7 +141,7 @@ namespace IS.DaldeNia.Tests
         }
 
         [Fact]
-        public void LicenceTieKeepsTheOperationInTheInvalidList()
+        public void LicenceTieKeepsTheOperationNotInTheInvalidList()
         {
             var inspector = AddInspector(AddInspectorate(1), "Иванов");
             var owner = AddPerson(new PhysicalPerson { Number = 5, PersonGroup_Id = 1, IsActive = true, Surname = "Петров", Firstname = "Пётр" });
@@ -151,7 +151,7 @@ namespace IS.DaldeNia.Tests
 
             var lines = Write(new LicenseGoldenRecordDataWriter(uow).WriteData);
 
-            Assert.Equal(new[] { "5,B,АБ,000002" }, lines.Skip(1).Select(x => string.Join(",", x.Split(',').Take(4))));
+            Assert.Equal(new[] { "5,A,АБ,000001" }, lines.Skip(1).Select(x => string.Join(",", x.Split(',').Take(4))));
         }
 
         [Fact]

@@ -211,18 +211,23 @@ namespace IS.DaldeNia.Tests
         }
 
         [Fact]
-        public void ResponsibleInspectorsAreOfTheOwnInspectorate()
+        public void ResponsibleInspectorsAreOfTheOwnInspectorateOrAllWithoutOne()
         {
             var home = AddInspectorate(3);
             var me = AddInspector(home, "A");
             var mate = AddInspector(home, "B");
             var boss = AddInspector(AddInspectorate(0), "C");
+            var loner = new Inspector { FullName = "D", IsActive = true };
+            uow.Context.Add(loner);
+            uow.SaveChanges();
 
             var mine = new TaskService(uow, SignIn(me), null).GetResponsibleInspectors().Select(x => x.Id);
             var forMain = new TaskService(uow, SignIn(boss), null).GetResponsibleInspectors().Select(x => x.Id);
+            var forLoner = new TaskService(uow, SignIn(loner), null).GetResponsibleInspectors().Select(x => x.Id);
 
             Assert.Equal(new[] { mate.Id }, mine);
-            Assert.Equal(new[] { me.Id, mate.Id }, forMain.Order());
+            Assert.Equal(new[] { me.Id, mate.Id, loner.Id }, forMain.Order());
+            Assert.Equal(new[] { me.Id, mate.Id, boss.Id }, forLoner.Order());
         }
 
         [Fact]

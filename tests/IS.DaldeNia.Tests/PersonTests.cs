@@ -151,7 +151,7 @@ namespace IS.DaldeNia.Tests
         }
 
         [Fact]
-        public void GeneralPersonGivesTheInspectorateAndFakePersonReadsTheCommonPerson()
+        public void GeneralPersonGivesTheInspectorateAndRefusesNoViewAndFakePersonReadsTheCommonPerson()
         {
             SignInDistrict();
             var physical = AddPhysical(601);
@@ -160,11 +160,13 @@ namespace IS.DaldeNia.Tests
             var view = bll.GetPersonView(physical.Id);
             var shortName = bll.InspectorateShortName();
             var person = new FakePersonBLL(rights, uow).GetById(physical.Id);
+            var missing = bll.IsValidate(null, new BaseParamValidate());
 
             Assert.Equal(physical.Id, view.Id);
             Assert.Equal("И12", shortName);
             Assert.Equal(601, person.Number);
             Assert.IsType<PhysicalPerson>(person);
+            Assert.Equal((false, "Ссылка на PersonView не может быть null!"), (missing.IsValidate, missing.Message));
         }
     }
 }

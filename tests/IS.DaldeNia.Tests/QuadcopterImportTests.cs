@@ -68,6 +68,7 @@ namespace IS.DaldeNia.Tests
             var adapter = new QuadcopterFileAdapter(paths);
 
             Assert.True(adapter.ResultSave.IsSaved, adapter.ResultSave.Message);
+            var loaded = Path.Combine(folder, "loaded_" + adapter.QuadcopterFile.ImportDate.Value.ToString("ddMMyyyyHHmmss"));
             var file = Read(db => db.Set<QuadcopterFile>().Include(x => x.QuadcopterCar).Single());
             Assert.Equal(("Полёт 7", inspectorate.Id), (file.Name, file.Inspectorate_Id));
             Assert.InRange(file.ImportDate.Value, before, DateTime.Now);
@@ -75,7 +76,8 @@ namespace IS.DaldeNia.Tests
             Assert.Equal(2, cars.Count);
             Assert.Equal(("АВ", 123, 77, "123AB77", operation.Id), (cars[0].SeriaGRZ, cars[0].NumberGRZ, cars[0].RegionNumberGRZ, cars[0].FullGRZText, cars[0].CarOperation_Id));
             Assert.Equal(new DateTime(2021, 3, 5, 14, 30, 7), cars[0].DistinctionDate);
-            Assert.Equal(Path.Combine(folder, "20210305_143007.jpg"), cars[0].UrlPhotocopy);
+            Assert.Equal(Path.Combine(loaded, "20210305_143007.jpg"), cars[0].UrlPhotocopy);
+            Assert.True(File.Exists(cars[0].UrlPhotocopy));
             Assert.Equal(("СЕ", 45, 99, (long?)null), (cars[1].SeriaGRZ, cars[1].NumberGRZ, cars[1].RegionNumberGRZ, cars[1].CarOperation_Id));
             Assert.Equal(file.ImportDate, cars[1].DistinctionDate);
             Assert.Contains("У файла 'снимок.xml' некорректна дата распознавания ГРЗ, вместо неё будет использована дата импорта.", adapter.ResultSave.Message);
@@ -86,7 +88,6 @@ namespace IS.DaldeNia.Tests
             Assert.Equal(Path.Combine(new OptionDAO(uow).FileStorePath, "QuadcopterCar", cars[0].Id.ToString(), "20210305_143007.jpg"), photocopy.FilePath);
             Assert.True(File.Exists(photocopy.FilePath));
 
-            var loaded = Path.Combine(folder, "loaded_" + adapter.QuadcopterFile.ImportDate.Value.ToString("ddMMyyyyHHmmss"));
             Assert.Equal(paths.Select(Path.GetFileName), Directory.GetFiles(loaded).OrderBy(x => x).Select(Path.GetFileName));
             Assert.Empty(Directory.GetFiles(folder));
         }
@@ -124,21 +125,26 @@ namespace IS.DaldeNia.Tests
             Assert.Equal(new DateTime(2021, 2, 20), bll.GetStealingByCarView(carView, date).DateStealing);
             Assert.Equal(0, bll.GetStealingByCarView(carView, new DateTime(2020, 12, 31)).Id);
             Assert.Equal(42, bll.GetPersonView(person.Id).Number);
+
+            bll.ChangeAndRefreshFind(new QuadcopterCarDTO { Id = car.Id, NumberGRZ = 123, SeriaGRZ = "АВ" }, date);
+            stored = Read(db => db.Set<QuadcopterCar>().Single());
+            Assert.Equal(((int?)null, "123АВ", (long?)null), (stored.RegionNumberGRZ, stored.FullGRZText, stored.CarOperation_Id));
         }
 
         [Fact]
-        public void LatinSeriesWarnsAndAPlateOfNoRegisteredCarHasNoOperation()
+        public void LatinSeriesOrAnEmptyPlateWarnsAndAPlateOfNoRegisteredCarHasNoOperation()
         {
             var inspectorate = AddInspectorate(5);
             SignIn(AddInspector(inspectorate, "Инспектор"));
             AddOperation(inspectorate, "АВ", 123, 77);
 
-            var adapter = new QuadcopterFileAdapter(Folder(("20210305_143007", "123QZ77", true), ("20210305_143008", "123AB78", true)));
+            var adapter = new QuadcopterFileAdapter(Folder(("20210305_143007", "123QZ77", true), ("20210305_143008", "123AB78", true), ("20210305_143009", "", false)));
 
             Assert.True(adapter.ResultSave.IsSaved, adapter.ResultSave.Message);
             Assert.Contains("В ГРЗ '123QZ77' серия содержит латинские символы, поиск по ГРЗ невозможен.", adapter.ResultSave.Message);
+            Assert.Contains("Файл '" + Path.Combine(folder, "20210305_143009.xml") + "' не содержит ГРЗ.", adapter.ResultSave.Message);
             var cars = Read(db => db.Set<QuadcopterCar>().OrderBy(x => x.Id).ToList());
-            Assert.Equal(new[] { "QZ", "АВ" }, cars.Select(x => x.SeriaGRZ));
+            Assert.Equal(new[] { "QZ", "АВ", "" }, cars.Select(x => x.SeriaGRZ));
             Assert.All(cars, x => Assert.Null(x.CarOperation_Id));
         }
 

@@ -39,8 +39,8 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
 
         /// <summary>
         /// Keeps one certificate operation per owner number: a row is dropped when the same owner
-        /// has a later operation, or an equal-dated one while this row is not in vwInvalidCertificate,
-        /// so on a tie the row in vwInvalidCertificate is kept.
+        /// has a later operation, or an equal-dated one while this row is in vwInvalidCertificate,
+        /// so on a tie the row not in vwInvalidCertificate is kept.
         /// </summary>
         protected override string GetSqlQuery()
         {    
@@ -81,7 +81,7 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
                        "                OR " +
                        "           (c2.OperationDate_Cache = common.OperationDate_Cache " +
                        "                    AND " +
-                       "                NOT EXISTS " +
+                       "                EXISTS " +
                        "                    (SELECT * FROM [vwInvalidCertificate] invalid WHERE invalid.Id = common.id))) " +
                        "             AND c2.Id <> common.Id) " +
                        "    ) " +

@@ -139,10 +139,15 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
                 // Builds e.g. "Number IN (5, 17, 42)" with no IsActive or group filter, so owners
                 // outside the default selection are also exported.
                 qeryCondition = "Number IN (" + string.Join(", ", ownerIds) + ")";
-                AddData(sw, GetData());
-                // Not reached if the query or a row throws, so the number filter would remain for
-                // the next call.
-                qeryCondition = "IsActive = 1 AND PersonGroup_Id = 1";
+                try
+                {
+                    AddData(sw, GetData());
+                }
+                finally
+                {
+                    // The default selection comes back even when the query or a row throws.
+                    qeryCondition = "IsActive = 1 AND PersonGroup_Id = 1";
+                }
             }
         }
     }
