@@ -234,8 +234,8 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                     }
                     else
                     {
-                        // Item's collection already held the stored rows, so a saved file can
-                        // appear in it next to its earlier copy.
+                        // An updated file is the stored row itself and a deleted one has already
+                        // left Item's collection, so the collection holds each file once.
                         result.Item.ReportInspectorateExcel.Add((ReportInspectorateExcel)resultSave.Item);
                     }
                 }
