@@ -94,7 +94,7 @@ namespace IS.DaldeNia.BLL.NSI
         }
         public BusinessCalendar GetBusinessCalendar(DateTime date)
         {
-            return businessCalendarWebDAO.GEtDay(date);
+            return businessCalendarWebDAO.GetDay(date);
         }
         /// <summary>
         /// Missing options yield warnings and skip the time check, so .Value below is reached only
@@ -138,7 +138,7 @@ namespace IS.DaldeNia.BLL.NSI
         public List<ResultYearBusinessCalendar> GetYears()
         {
             return GetDAOFactory().GetDAO<BusinessCalendarWebDAO, IBusinessCalendarWebDAO>()
-                .GetYears().Select(p => { return new ResultYearBusinessCalendar { Year = p }; }).ToList();
+                .GetYears().Select(p => new ResultYearBusinessCalendar { Year = p }).ToList();
         }
     }
 }

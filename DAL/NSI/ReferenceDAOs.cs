@@ -95,7 +95,7 @@ namespace IS.DaldeNia.DAL.NSI
         /// <summary>
         /// The calendar day of the date, or null.
         /// </summary>
-        BusinessCalendar GEtDay(DateTime date);
+        BusinessCalendar GetDay(DateTime date);
 
         IEnumerable<int> GetYears();
     }
@@ -104,7 +104,7 @@ namespace IS.DaldeNia.DAL.NSI
     {
         public BusinessCalendarWebDAO(UnitOfWorkBase uow) : base(uow) { }
 
-        public BusinessCalendar GEtDay(DateTime date)
+        public BusinessCalendar GetDay(DateTime date)
         {
             var next = date.Date.AddDays(1);
             return Set.FirstOrDefault(x => x.Date >= date.Date && x.Date < next);

@@ -175,26 +175,26 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
                 // otherwise.
                 default:
                     List<ReportTemplateExcel> jsonReportTemplateExcelList = new List<ReportTemplateExcel>();
-                    List<ReportTemplateExcel> бeReportTemplateExcelList = new List<ReportTemplateExcel>();
+                    List<ReportTemplateExcel> deleteReportTemplateExcelList = new List<ReportTemplateExcel>();
                     List<ReportTemplateFile> jsonReportTemplateFileList = new List<ReportTemplateFile>();
-                    List<ReportTemplateFile> dbReportTemplateFileList = new List<ReportTemplateFile>();
+                    List<ReportTemplateFile> deleteReportTemplateFileList = new List<ReportTemplateFile>();
 
                     var dbReportTemplateExcelList = ReportTemplateExcelBLL.GetByTemplateId(result.Item.Id);
-                    var dbReportTemplateFileList1 = ReportTemplateFileBLL.GetByTemplateId(result.Item.Id);
+                    var dbReportTemplateFileList = ReportTemplateFileBLL.GetByTemplateId(result.Item.Id);
 
                     // A stored row counts as removed when no requested row has its Id.
-                    бeReportTemplateExcelList.AddRange(
-                        dbReportTemplateExcelList.Where(x => { return !jsonItem.ReportTemplateExcel.Any(y => { return y.Id == x.Id; }); }).ToList());
+                    deleteReportTemplateExcelList.AddRange(
+                        dbReportTemplateExcelList.Where(x => !jsonItem.ReportTemplateExcel.Any(y => y.Id == x.Id)).ToList());
 
-                    dbReportTemplateFileList.AddRange(
-                        dbReportTemplateFileList1.Where(x => { return !jsonItem.ReportTemplateFile.Any(y => { return y.Id == x.Id; }); }).ToList());
+                    deleteReportTemplateFileList.AddRange(
+                        dbReportTemplateFileList.Where(x => !jsonItem.ReportTemplateFile.Any(y => y.Id == x.Id)).ToList());
 
                     jsonReportTemplateExcelList.AddRange(jsonItem.ReportTemplateExcel);
                     jsonReportTemplateFileList.AddRange(jsonItem.ReportTemplateFile);
 
                     // Deletions run before saves, so a failed delete stops the update before any
                     // requested child is written.
-                    foreach (ReportTemplateExcel reportTemplateExcel in бeReportTemplateExcelList) {
+                    foreach (ReportTemplateExcel reportTemplateExcel in deleteReportTemplateExcelList) {
                         saveResult = ReportTemplateExcelBLL.DeleteItem(reportTemplateExcel.Id, baseParam, queryParamDeserialize);
 
                         if (!saveResult.IsSaved) {
@@ -204,7 +204,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
                         }
                     }
 
-                    foreach (ReportTemplateFile reportTemplateFile in dbReportTemplateFileList) {
+                    foreach (ReportTemplateFile reportTemplateFile in deleteReportTemplateFileList) {
                         saveResult = ReportTemplateFileBLL.DeleteItem(reportTemplateFile.Id, baseParam, queryParamDeserialize);
 
                         if (!saveResult.IsSaved) {
@@ -257,10 +257,10 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
             // Both sides are sorted the same way so rows can be compared by position: mappings by
             // Id and files by TemplateType. New rows with Id zero or below sort first, so they
             // cannot line up with stored rows. Adding a row also fails the count check.
-            var jsonReportTemplateExcel = jsonItem.ReportTemplateExcel.OrderBy(x => { return x.Id; }).ToList();
-            var dbReportTemplateExcel = ReportTemplateExcelBLL.GetByTemplateId(jsonItem.Id).OrderBy(x => { return x.Id; }).ToList();
-            var jsonReportTemplateFile = jsonItem.ReportTemplateFile.OrderBy(x => { return x.TemplateType; }).ToList();
-            var dbReportTemplateFile = ReportTemplateFileBLL.GetByTemplateId(jsonItem.Id).OrderBy(x => { return x.TemplateType; }).ToList();
+            var jsonReportTemplateExcel = jsonItem.ReportTemplateExcel.OrderBy(x => x.Id).ToList();
+            var dbReportTemplateExcel = ReportTemplateExcelBLL.GetByTemplateId(jsonItem.Id).OrderBy(x => x.Id).ToList();
+            var jsonReportTemplateFile = jsonItem.ReportTemplateFile.OrderBy(x => x.TemplateType).ToList();
+            var dbReportTemplateFile = ReportTemplateFileBLL.GetByTemplateId(jsonItem.Id).OrderBy(x => x.TemplateType).ToList();
 
             // The count check comes before the loops, which keeps the indexes within both lists.
             if (dbReportTemplateExcel.Count != jsonItem.ReportTemplateExcel.Count ||
@@ -305,7 +305,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
         public override Platform.BLL.Common.ValidateResult IsValidate(ReportTemplate item, Platform.BLL.Param.BaseParamValidate baseParamValidate) {
             // A duplicate reserved field returns at once, before base validation, so no other
             // errors are reported with it.
-            if (item.ReportTemplateExcel.Count(x => { return string.Equals(x.FieldName, "Отчет за", StringComparison.InvariantCultureIgnoreCase); }) > 1) {
+            if (item.ReportTemplateExcel.Count(x => string.Equals(x.FieldName, "Отчет за", StringComparison.InvariantCultureIgnoreCase)) > 1) {
                 return new Platform.BLL.Common.ValidateResult {
                     IsValidate = false,
                     Message = "Данное наименование поля зарезервировано программой, пожалуйста укажите другое имя."
@@ -316,7 +316,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
             // together.
             var result = base.IsValidate(item, baseParamValidate);
 
-            if (!item.ReportTemplateFile.Any(x => { return x.TemplateType == 1; })) {
+            if (!item.ReportTemplateFile.Any(x => x.TemplateType == 1)) {
                 result.AddError("Отсутствует файл шаблона сводного отчёта", MessageType.Error);
             }
 
@@ -326,7 +326,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports {
 
             // Validation matches the reserved name with the invariant culture, while the integrity
             // check uses the current culture. Both ignore case.
-            if (!item.ReportTemplateExcel.Any(x => { return string.Equals(x.FieldName, "Отчет за", StringComparison.InvariantCultureIgnoreCase); })) {
+            if (!item.ReportTemplateExcel.Any(x => string.Equals(x.FieldName, "Отчет за", StringComparison.InvariantCultureIgnoreCase))) {
                 result.AddError("Не указан адрес ячейки для записи периода формирования сводного отчёта", MessageType.Error);
             }
 
