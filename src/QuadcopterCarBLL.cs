@@ -160,10 +160,8 @@ namespace IS.DaldeNia.BLL.NSI
 				{
 					// Sorted ascending so LastOrDefault gives the most recent theft not after
 					// date. Thefts after date are ignored.
-					var temp = stealingList.SelectMany(x => x.StealingList).
-						Where(x => x.DateStealing <= date).OrderBy(x => x.DateStealing);
-
-					stealing = temp.LastOrDefault();
+					stealing = stealingList.SelectMany(x => x.StealingList).
+						Where(x => x.DateStealing <= date).OrderBy(x => x.DateStealing).LastOrDefault();
 				}
 			}
 
@@ -185,35 +183,35 @@ namespace IS.DaldeNia.BLL.NSI
 		/// </summary>
 		public override ValidateResult IsValidate(QuadcopterCar item, BaseParamValidate baseParamValidate)
 		{
-			ValidateResult x = base.IsValidate(item, baseParamValidate);
+			ValidateResult validateResult = base.IsValidate(item, baseParamValidate);
 			if (string.IsNullOrWhiteSpace(item.FullGRZText))
 			{
 				// Names the recognition file by turning the photo's .jpg path into .xml.
 				// UrlPhotocopy must be non-null when the plate text is empty.
-				x.AddWarning(String.Format("Файл '{0}' не содержит ГРЗ.", item.UrlPhotocopy.Replace(".jpg",".xml")), MessageType.Warning);
+				validateResult.AddWarning(String.Format("Файл '{0}' не содержит ГРЗ.", item.UrlPhotocopy.Replace(".jpg",".xml")), MessageType.Warning);
 			}
 			else
 			{
 				if(!item.NumberGRZ.HasValue)
 				{
-					x.AddWarning(String.Format("В ГРЗ '{0}' не распознался номер.", item.FullGRZText), MessageType.Warning);
+					validateResult.AddWarning(String.Format("В ГРЗ '{0}' не распознался номер.", item.FullGRZText), MessageType.Warning);
 				}
 
 				if (!item.RegionNumberGRZ.HasValue)
 				{
-					x.AddWarning(String.Format("В ГРЗ '{0}' не распознался код региона.", item.FullGRZText), MessageType.Warning);
+					validateResult.AddWarning(String.Format("В ГРЗ '{0}' не распознался код региона.", item.FullGRZText), MessageType.Warning);
 				}
 
 				if (string.IsNullOrWhiteSpace(item.SeriaGRZ))
 				{
-					x.AddWarning(String.Format("В ГРЗ '{0}' не распозналась серия.", item.FullGRZText), MessageType.Warning);
+					validateResult.AddWarning(String.Format("В ГРЗ '{0}' не распозналась серия.", item.FullGRZText), MessageType.Warning);
 				}
 				else if (item.SeriaGRZ.HasLatinSymbol())
 				{
-					x.AddWarning(String.Format("В ГРЗ '{0}' серия содержит латинские символы, поиск по ГРЗ невозможен.", item.FullGRZText), MessageType.Warning);
+					validateResult.AddWarning(String.Format("В ГРЗ '{0}' серия содержит латинские символы, поиск по ГРЗ невозможен.", item.FullGRZText), MessageType.Warning);
 				}
 			}
-			return x;
+			return validateResult;
 		}
 
 		/// <summary> Поиск операции на дату
@@ -308,12 +306,12 @@ namespace IS.DaldeNia.BLL.NSI
 		protected override PrepareItemResult<QuadcopterCar> GetNewItemWithMapping(QuadcopterCar jsonItem,
 			ExecuteType executeType, QueryParamDeserialize queryParamDeserialize)
 		{
-			PrepareItemResult<QuadcopterCar> x = base.GetNewItemWithMapping(jsonItem, executeType, queryParamDeserialize);
-			x.Item.QuadcopterFile = jsonItem.QuadcopterFile;
+			PrepareItemResult<QuadcopterCar> result = base.GetNewItemWithMapping(jsonItem, executeType, queryParamDeserialize);
+			result.Item.QuadcopterFile = jsonItem.QuadcopterFile;
 
-			FindCarOperationByGrzOnDate(x.Item, x.Item.QuadcopterFile.VideoDate);
+			FindCarOperationByGrzOnDate(result.Item, result.Item.QuadcopterFile.VideoDate);
 
-			return x;
+			return result;
 		}
 	}
 }

@@ -154,28 +154,28 @@ namespace IS.DaldeNia.BLL.NSI
 		/// </summary>
 		protected override ResultSave SaveContext(QuadcopterFile item, ResultSave resultSave, QueryParamDeserialize queryParamDeserialize)
 		{
-			List<string> mes = new List<string>();
+			List<string> messages = new List<string>();
 			resultSave = base.SaveContext(item, resultSave, queryParamDeserialize);
 
 			foreach (var carItem in item.QuadcopterCar)
 			{
-				string m = string.Empty;
-				// m receives one message per car. Duplicates are dropped before they are added to
+				string message = string.Empty;
+				// message receives one message per car. Duplicates are dropped before they are added to
 				// the save message.
-				var photocopy = PhotocopyBLL.GetPhotocopyFromPath(carItem.UrlPhotocopy, typeof(QuadcopterCar).Name, ref m);
+				var photocopy = PhotocopyBLL.GetPhotocopyFromPath(carItem.UrlPhotocopy, typeof(QuadcopterCar).Name, ref message);
 				if (photocopy != null)
 				{
 					PhotocopyBLL.SaveImages(new List<Photocopy>() {photocopy}, carItem.Id, typeof(QuadcopterCar).Name);
 				}
 
-				if (!string.IsNullOrWhiteSpace(m))
+				if (!string.IsNullOrWhiteSpace(message))
 				{
-					mes.Add(m);
+					messages.Add(message);
 				}
 			}
 
 			// Appended to any existing message with no separator in front.
-			resultSave.Message += String.Join(Environment.NewLine, mes.Distinct().ToArray());
+			resultSave.Message += String.Join(Environment.NewLine, messages.Distinct().ToArray());
 
 			return resultSave;
 		}

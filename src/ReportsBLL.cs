@@ -28,18 +28,16 @@ namespace IS.DaldeNia.BLL.NSI
         /// </summary>
         private List<IssuedWriteOff> Normalize(List<IssuedWriteOff> source)
         {
-            var result = new List<IssuedWriteOff>();
-
             Dictionary<string, IssuedWriteOff> dict = new Dictionary<string, IssuedWriteOff>();
 
             for (int i = 0; i < source.Count; i++)
             {
                 string key = source[i].StartNumberBlock.ToString() + source[i].SubType + source[i].Serie + source[i].EndNumberBlock + source[i].Reason;
-                IssuedWriteOff s = new IssuedWriteOff();
-                if(dict.TryGetValue(key, out s))
+                IssuedWriteOff kept;
+                if(dict.TryGetValue(key, out kept))
                 {
-                    s.Amount = s.Amount + s.Price;
-                    s.Counter = s.Counter + 1;
+                    kept.Amount = kept.Amount + kept.Price;
+                    kept.Counter = kept.Counter + 1;
                 }
                 else
                 {
@@ -47,8 +45,7 @@ namespace IS.DaldeNia.BLL.NSI
                     dict.Add(key, source[i]);
                 }
             }
-            result = dict.Values.ToList();
-            return result;
+            return dict.Values.ToList();
         }
 
         /// <summary>

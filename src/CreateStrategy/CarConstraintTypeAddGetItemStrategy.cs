@@ -30,10 +30,9 @@ namespace IS.DaldeNia.BLL.NSI.CreateStrategy
             // result agree.
             if (dao is ICarConstraintTypeDAO)
             {
-                var CarConstraintTypeDAO = dao as ICarConstraintTypeDAO;
-                var maxId = CarConstraintTypeDAO.GetMaxId();
-                maxId = maxId == null ? 0 : maxId;
-                res.Id = maxId.Value + 1;
+                var carConstraintTypeDAO = dao as ICarConstraintTypeDAO;
+                var maxId = carConstraintTypeDAO.GetMaxId() ?? 0;
+                res.Id = maxId + 1;
                 item.Id = res.Id;
             }
             else

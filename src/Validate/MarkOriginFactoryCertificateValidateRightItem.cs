@@ -43,9 +43,9 @@ namespace IS.DaldeNia.BLL.NSI.Validate
 				throw new Exception("Объект для проверки прав не является связкой завода, марки и сертификата марки");
 			}
 
-				CentralizationDictionaryValidateRightItem centaItem = new CentralizationDictionaryValidateRightItem(_iGetOption, _optionType_Id);
+				CentralizationDictionaryValidateRightItem centralizationItem = new CentralizationDictionaryValidateRightItem(_iGetOption, _optionType_Id);
 
-				checkResult = centaItem.CheckInspectorateCRUDRights<Certificate>(inspector, (item as MarkOriginFactoryCertificate).Certificate, out itemInspectorate_Id);
+				checkResult = centralizationItem.CheckInspectorateCRUDRights<Certificate>(inspector, (item as MarkOriginFactoryCertificate).Certificate, out itemInspectorate_Id);
 				if (checkResult)
 				{
 					MarkOriginFactoryValidateRightItem checkItem = new MarkOriginFactoryValidateRightItem(_iGetOption, _optionType_Id);

@@ -35,14 +35,14 @@ namespace IS.DaldeNia.BLL.NSI.Validate.Reports
             {
                 throw new Exception("Объект для проверки прав не является сущностью данных отчёта инспекции.");
             }
-            var item1 = item as ReportInspectorateExcel;
-            if (item1.ReportInspectorate == null)
+            var reportInspectorateExcel = item as ReportInspectorateExcel;
+            if (reportInspectorateExcel.ReportInspectorate == null)
             {
                 throw new Exception("У объекта для проверки отсуствуют информация об отчёте инспекции.");
             }
             // The out id is set before the comparison, so callers get it even when access is
             // denied.
-            itemInspectorate_Id = item1.ReportInspectorate.Inspectorate_Id;
+            itemInspectorate_Id = reportInspectorateExcel.ReportInspectorate.Inspectorate_Id;
 
             // A report without an inspectorate is always denied.
             if (!(itemInspectorate_Id != null && inspector.Inspectorate_Id == itemInspectorate_Id))
