@@ -143,8 +143,7 @@ namespace IS.DaldeNia.BLL.NSI.InspectorBLL
             }           
 
             items = LinqQueryParamDeserialize.GetSearchAndSort(items, param, "FullName");            
-            int totalCount = items.Count;
-            return new ResponseRecipientsList { Recepients = items, Count = totalCount };
+            return new ResponseRecipientsList { Recepients = items, Count = items.Count };
         }
 
         #region Validation
@@ -176,8 +175,7 @@ namespace IS.DaldeNia.BLL.NSI.InspectorBLL
         private bool ValidateByRecipientsInspectorate(DelegatedRights item)
         {
             //Инспектора, которым делегируются права, должны быть из той же инспекции, что и сам инспектор
-            return !item.InspectorRecipient.Any(x => x.Inspectorate_Id != _currentInspector.Inspectorate_Id)
-                ;
+            return !item.InspectorRecipient.Any(x => x.Inspectorate_Id != _currentInspector.Inspectorate_Id);
         }
 
         /// <summary>
@@ -212,5 +210,5 @@ namespace IS.DaldeNia.BLL.NSI.InspectorBLL
     {
         public List<InspectorView> Recepients { get; set; }
         public int Count { get; set; }
-    };
+    }
 }

@@ -164,7 +164,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
             }
 
             ResultSave resultSave = null;
-            var paramValidate = new BaseParamValidate() { };
+            var paramValidate = new BaseParamValidate();
 
 
             if (executeType == ExecuteType.Add)

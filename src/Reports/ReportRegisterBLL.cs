@@ -196,9 +196,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                             result.AddError(resultSave.Message);
                             return result;
                         }
-                        // The cast goes through object because SaveWithPrepareItem returns its
-                        // item under a more general type.
-                        result.Item.ReportRegisterAccess.Add((ReportRegisterAccess)(object)resultSave.Item);
+                        result.Item.ReportRegisterAccess.Add((ReportRegisterAccess)resultSave.Item);
                     }
                     return result;
                 }
@@ -243,7 +241,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                             result.AddError(resultSave.Message);
                             return result;
                         }
-                        result.Item.ReportRegisterAccess.Add((ReportRegisterAccess)(object)resultSave.Item);
+                        result.Item.ReportRegisterAccess.Add((ReportRegisterAccess)resultSave.Item);
                     }
 
                     #endregion
@@ -287,7 +285,7 @@ namespace IS.DaldeNia.BLL.NSI.Reports
                 // registered, so Max never runs on an empty list. Example: March (3) against used
                 // months {1} gives 2 > 1, so the question is raised; if January is the only one
                 // registered, 0 > 0 is false and no question is asked.
-                if (item.BeginDate.Value.Month -1 > GetCollectionUsedMonths(item.BeginDate.Value.Year, item.ReportTemplate_Id, item.Id).Max(x => x))
+                if (item.BeginDate.Value.Month -1 > GetCollectionUsedMonths(item.BeginDate.Value.Year, item.ReportTemplate_Id, item.Id).Max())
                 {
                     // This is a question the user may confirm, not an error, so a month can be
                     // saved with earlier months missing.

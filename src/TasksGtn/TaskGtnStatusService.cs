@@ -28,7 +28,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
             _currentInspector = currentInspector;
             _unitOfWork = unitOfWork;
             // A DAO of any other IAbstractDAO implementation leaves _dao null.
-            _dao = taskGtnStatusDAO is TaskGtnStatusDAO ? taskGtnStatusDAO as TaskGtnStatusDAO : null;
+            _dao = taskGtnStatusDAO as TaskGtnStatusDAO;
             _daoStatusType = new TaskGtnStatusTypeDAO(_unitOfWork);
         }
 

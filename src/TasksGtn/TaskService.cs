@@ -50,7 +50,7 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
             _currentInspector = currentInspector;
             _unitOfWork = unitOfWork;
             // Any DAO other than TaskWebDAO leaves _dao null, and then GetTasks and GetTask fail.
-            _dao = taskGtnDAO is TaskWebDAO ? taskGtnDAO as TaskWebDAO : null;
+            _dao = taskGtnDAO as TaskWebDAO;
             // A supplied list, even an empty one, skips the database lookup of delegated
             // inspectors.
             if (delegatedInspectors != null)
@@ -134,8 +134,8 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
             // visible set beyond the current inspector.
             return _dao.GetAllWithPaging(_currentInspector.Id,
                 taskQueryParam.StartDate, taskQueryParam.EndDate,
-                taskQueryParam.page != null ? taskQueryParam.page.Value : 1,
-                taskQueryParam.limit != null ? taskQueryParam.limit.Value : 40,
+                taskQueryParam.page ?? 1,
+                taskQueryParam.limit ?? 40,
                 taskQueryParam.sort, taskQueryParam.search, _delegatedInspectorIds, out count);
         }
 
@@ -194,11 +194,11 @@ namespace IS.DaldeNia.BLL.NSI.TasksGtn
                 return 1;
             }
 
-            var obj = GetTask((long)taskGtn_Id);
+            var taskGtn = GetTask((long)taskGtn_Id);
 
             // A task with an empty status list has no last status yet and, like a new task, gets
             // type 1.
-            return GetLastStatus(obj)?.TaskStatusType_Id.Value ?? 1;
+            return GetLastStatus(taskGtn)?.TaskStatusType_Id.Value ?? 1;
         }
 
 

@@ -14,7 +14,6 @@ namespace IS.DaldeNia.BLL.NSI.Print.Helper
         {
             if (!string.IsNullOrWhiteSpace(s) && count < s.Length)
             {
-                s = s ?? string.Empty;
                 int i;
                 int cnt = count > s.Length ? s.Length : count;
 
@@ -45,7 +44,6 @@ namespace IS.DaldeNia.BLL.NSI.Print.Helper
         {
             if (!string.IsNullOrWhiteSpace(s))
             {
-                s = s ?? string.Empty;
                 string firstSubstring = GetFirstTillWhitespace(s, maxFirstSubstringLength);
 
                 // Trim can shorten the first piece, so the offset used here may leave a character
