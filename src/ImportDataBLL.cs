@@ -56,8 +56,8 @@ namespace IS.DaldeNia.BLL.NSI
             {
                 CreateDate = System.DateTime.Now,
                 LastCheckDate = System.DateTime.Now,
-                Inspector = IS.DaldeNia.Platform.DAL.Common.Current.Inspector,
-                Inspector_Id = IS.DaldeNia.Platform.DAL.Common.Current.Inspector_Id,
+                Inspector = Current.Inspector,
+                Inspector_Id = Current.Inspector_Id,
                 IdImportForUser = System.Guid.NewGuid(),
                 Status = (byte)ImportStatus.New,
             };

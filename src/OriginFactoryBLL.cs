@@ -25,7 +25,7 @@ namespace IS.DaldeNia.BLL.NSI
     /// </summary>
     public class OriginFactoryBLL : AbstractCRUDBLL<OriginFactory, OriginFactoryQueryParam>, IOriginFactoryBLL<OriginFactory>
     {
-        private const long IsCentralizedMarkReferenceOptionId = 12;
+        internal const long IsCentralizedMarkReferenceOptionId = 12;
 
         protected IGetOption regionOptionBLL;
 

@@ -208,7 +208,7 @@ namespace IS.DaldeNia.BLL.NSI.CarReferences
         /// </summary>
         public bool IsAccessibleOperationsOnReferences(long inspector_Id)
         {
-            if (regionOptionDAO.GetOptionBoolean(12L))
+            if (regionOptionDAO.GetOptionBoolean(OriginFactoryBLL.IsCentralizedMarkReferenceOptionId))
             {
 
                 var inspector = inspectorDAO.GetInspectorateByInspectorId(inspector_Id);

@@ -27,7 +27,7 @@ namespace IS.DaldeNia.BLL.NSI.CreateStrategy
 
             // When the inspector option is on, a bound inspector is required and copied, otherwise
             // creation fails. When it is off, the binding is cleared on res, so the value is shared.
-            if (userOptionWebBLL.GetOptionBoolean(IS.DaldeNia.Platform.DAL.Common.Current.Inspector.Id, "UseAutoCompleteInspector"))
+            if (userOptionWebBLL.GetOptionBoolean(Current.Inspector.Id, "UseAutoCompleteInspector"))
             {
                 if (item.Inspector_Id.HasValue)
                     res.Inspector_Id = item.Inspector_Id;

@@ -47,7 +47,7 @@ namespace IS.DaldeNia.BLL.NSI.FSSP
         protected override SortingValue DefaultSortGetAll()
         {
             // Shows the newest requests first when no other sort is asked for.
-            return new SortingValue("DateOfRequest", IS.DaldeNia.Platform.BLL.Infrastructure.Enum.OrderType.Desc);
+            return new SortingValue("DateOfRequest", OrderType.Desc);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
         /// Filled by WriteData; holds owner numbers (vwPersonCommon.Number), not row ids, and is
         /// never cleared, so it grows across calls on the same instance.
         /// </summary>
-        public System.Collections.Generic.HashSet<long> OwnerIds { get; private set; } = new System.Collections.Generic.HashSet<long>();
+        public HashSet<long> OwnerIds { get; private set; } = new HashSet<long>();
 
         protected override void CheckRequeredFields(License item)
         {

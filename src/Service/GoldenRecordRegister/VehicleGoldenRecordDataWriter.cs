@@ -22,7 +22,7 @@ namespace IS.DaldeNia.BLL.NSI.Service.GoldenRecordRegister
         /// <summary>
         /// Person numbers of vehicle owners, added on each write and never cleared.
         /// </summary>
-        public System.Collections.Generic.HashSet<long> OwnerIds { get; private set; } = new System.Collections.Generic.HashSet<long>();
+        public HashSet<long> OwnerIds { get; private set; } = new HashSet<long>();
 
         protected override void CheckRequeredFields(Vehicle item)
         {
