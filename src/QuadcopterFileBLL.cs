@@ -160,8 +160,8 @@ namespace IS.DaldeNia.BLL.NSI
 			foreach (var carItem in item.QuadcopterCar)
 			{
 				string message = string.Empty;
-				// message receives one message per car. Duplicates are dropped before they are added to
-				// the save message.
+				// Each car gives at most one photo message. Duplicates are dropped before they are
+				// added to the save message.
 				var photocopy = PhotocopyBLL.GetPhotocopyFromPath(carItem.UrlPhotocopy, typeof(QuadcopterCar).Name, ref message);
 				if (photocopy != null)
 				{
